@@ -55,6 +55,7 @@ namespace GeneXus.Programs {
       /// </summary>
       public void executeSubmit( out string aP0_HTML )
       {
+         this.AV17HTML = "" ;
          pract_resp_faltantes_asignar objpract_resp_faltantes_asignar;
          objpract_resp_faltantes_asignar = new pract_resp_faltantes_asignar();
          objpract_resp_faltantes_asignar.AV17HTML = "" ;

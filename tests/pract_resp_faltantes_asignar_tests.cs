@@ -1,0 +1,117 @@
+// Runs the procedure as its callers do, against the PostgreSQL server that db.sh starts. Each test
+// puts in rows under user codes of its own and removes them when it ends.
+using System;
+using System.Globalization;
+using System.Linq;
+using GeneXus.Application;
+using GeneXus.Data.NTier;
+using GeneXus.Programs;
+using Npgsql;
+using Xunit;
+
+public class pract_resp_faltantes_asignar_tests : IDisposable
+{
+   // The week that the procedure checks: this week's Monday, or the next one on a Sunday.
+   static readonly DateTime Monday = DateTime.Today.AddDays(1 - (int)DateTime.Today.DayOfWeek);
+   readonly string U = "t" + Guid.NewGuid().ToString("N").Substring(0, 10);
+
+   static string D( int day ) => Monday.AddDays(day).ToString("dd/MM/yy", CultureInfo.InvariantCulture);
+
+   static string Header => "Colaboradores faltantes de asignar esta semana del " + D(0) + " hasta " + D(4) + ":  ";
+
+   static string Entry( params int[] days ) => "  *Ana P. (" + string.Join(", ", days.Select(D)) + ") /   ";
+
+   static void Sql( string sql, params object[] values )
+   {
+      using NpgsqlConnection connection = new NpgsqlConnection(Environment.GetEnvironmentVariable("GX_CONNECTION_DEFAULT"));
+      connection.Open();
+      using NpgsqlCommand command = new NpgsqlCommand(sql, connection);
+      for ( int i = 0; i < values.Length; i++ )
+      {
+         command.Parameters.AddWithValue("p" + i, values[i] ?? DBNull.Value);
+      }
+      command.ExecuteNonQuery();
+   }
+
+   static void Member( string code, DateTime start, string end = "0001-01-01", string active = "S" )
+   {
+      Sql("INSERT INTO OrgUsr VALUES (@p0, @p1, @p2::date); INSERT INTO OrgCaraUsr VALUES (@p0, 'Perez', 'Ana  ', @p3)", code, start, end, active);
+   }
+
+   static void Activity( string code, DateTime? start, DateTime end, DateTime? reprogrammed = null )
+   {
+      Sql("INSERT INTO ActCal (ActCod, ResUseCod, CActFchIni, CActFchFin, CActFchRepr) VALUES ('A1', @p0, @p1, @p2, @p3)", code, start, end, reprogrammed);
+   }
+
+   static IGxContext Context( string code )
+   {
+      GxContext context = new GxContext();
+      DataStoreUtil.LoadDataStores(context);
+      context.GetSession().Set("SES_CODIGO_USUARIO", code);
+      return context;
+   }
+
+   static string Run( string code ) => new pract_resp_faltantes_asignar(Context(code)).executeUdp();
+
+   public void Dispose( )
+   {
+      Sql("DELETE FROM OrgUsr WHERE OrgJUseCod LIKE @p0; DELETE FROM OrgCaraUsr WHERE OrgCUseCod LIKE @p0; DELETE FROM ActCal WHERE ResUseCod LIKE @p0", U + "%");
+   }
+
+   [Fact]
+   public void Summary_names_the_member_with_the_uncovered_days( )
+   {
+      Member(U, Monday.AddDays(-30));
+      Activity(U, Monday, Monday.AddDays(1));
+      pract_resp_faltantes_asignar procedure = new pract_resp_faltantes_asignar(Context(U));
+      procedure.execute(out string html);
+      Assert.Equal(Header + Entry(2, 3, 4), html);
+      Assert.Equal(html, procedure.executeUdp());
+   }
+
+   [Fact]
+   public void Background_run_returns_the_empty_text_at_once( )
+   {
+      Member(U, Monday.AddDays(-30));
+      new pract_resp_faltantes_asignar(Context(U)).executeSubmit(out string html);
+      Assert.Equal("", html);
+   }
+
+   [Fact]
+   public void Nothing_missing_gives_the_empty_text( )
+   {
+      Member(U, Monday.AddDays(-30));
+      Activity(U, Monday, Monday.AddDays(4));
+      Assert.Equal("", Run(U));
+   }
+
+   [Fact]
+   public void Registration_is_checked_from_its_start_only( )
+   {
+      Member(U, Monday.AddDays(2));
+      Member(U + "b", Monday.AddDays(5));
+      Assert.Equal(Header + Entry(2, 3, 4), Run(U));
+      Assert.Equal("", Run(U + "b"));
+   }
+
+   [Fact]
+   public void Day_is_covered_from_the_start_or_the_reprogrammed_date_by_own_activities( )
+   {
+      Member(U, Monday.AddDays(-30));
+      Activity(U, Monday, Monday);
+      Activity(U, null, Monday.AddDays(2), Monday.AddDays(1));
+      Activity(U + "b", Monday.AddDays(3), Monday.AddDays(4));
+      Assert.Equal(Header + Entry(3, 4), Run(U));
+   }
+
+   [Fact]
+   public void Ended_inactive_and_other_users_rows_give_no_entry( )
+   {
+      Member(U, Monday.AddDays(-30), end: "2000-01-01");
+      Member(U + "b", Monday.AddDays(-30), active: "N");
+      Member(U + "c", Monday.AddDays(-30));
+      Assert.Equal("", Run(U));
+      Assert.Equal("", Run(U + "b"));
+      Assert.Equal("", Run(U + "d"));
+   }
+}
