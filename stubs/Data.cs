@@ -162,14 +162,14 @@ namespace GeneXus.Data.NTier {
       private readonly IGxContext context ;
       private readonly IDataStoreHelper helper ;
       private readonly Object[][] buffers ;
-      private readonly ICursor[] cursors ;
+      private readonly Cursor[] cursors ;
 
       public DataStoreProvider( IGxContext context, IDataStoreHelper helper, Object[][] buffers )
       {
          this.context = context;
          this.helper = helper;
          this.buffers = buffers;
-         cursors = helper.getCursors();
+         cursors = Array.ConvertAll(helper.getCursors(), c => (Cursor)c);
       }
 
       /// <summary>
@@ -178,7 +178,7 @@ namespace GeneXus.Data.NTier {
       /// </summary>
       public void execute( int cursor, Object[] parms )
       {
-         Cursor c = (Cursor)cursors[cursor];
+         Cursor c = cursors[cursor];
          using NpgsqlCommand cmd = new NpgsqlCommand(c.def.sql, context.GetDataStore("Default").Connection);
          foreach ( Match m in Regex.Matches(c.def.sql, @":(\w+)") )
          {
@@ -203,26 +203,26 @@ namespace GeneXus.Data.NTier {
 
       public int getStatus( int cursor )
       {
-         Cursor c = (Cursor)cursors[cursor];
+         Cursor c = cursors[cursor];
          return c.pos < c.rows.Count ? 0 : 101;
       }
 
       public void readNext( int cursor )
       {
-         ((Cursor)cursors[cursor]).pos++;
+         cursors[cursor].pos++;
          fetch(cursor);
       }
 
       public void close( int cursor )
       {
-         ((Cursor)cursors[cursor]).rows.Clear();
+         cursors[cursor].rows.Clear();
       }
 
       private void fetch( int cursor )
       {
          if ( getStatus(cursor) == 0 )
          {
-            helper.getResults(cursor, (Cursor)cursors[cursor], buffers[cursor]);
+            helper.getResults(cursor, cursors[cursor], buffers[cursor]);
          }
       }
    }
