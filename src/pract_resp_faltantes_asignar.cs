@@ -385,7 +385,7 @@ namespace GeneXus.Programs {
          if ( def == null )
          {
           def = new CursorDef[] {
-          new CursorDef("P002H2", "SELECT T1.OrgJUseCod, T1.OrgFchIniReg, T2.OrgCUseCod, T2.OrgCUseApePat, T2.OrgCUseNom FROM (OrgUsr T1 INNER JOIN OrgCaraUsr T2 ON T2.OrgCUseCod = T1.OrgJUseCod) WHERE (T1.OrgJUseCod = ( :ActSupUseCod)) AND (T1.OrgFchFinReg = ( '01/01/0001')) AND (T2.OrgCUseActivo = 'S') ORDER BY T2.OrgCUseApePat, T2.OrgCUseNom ",true, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,0,true,false )
+          new CursorDef("P002H2", "SELECT T1.OrgJUseCod, T1.OrgFchIniReg, T2.OrgCUseCod, T2.OrgCUseApePat, T2.OrgCUseNom FROM (OrgUsr T1 INNER JOIN OrgCaraUsr T2 ON T2.OrgCUseCod = T1.OrgCUseCod) WHERE (T1.OrgJUseCod = ( :ActSupUseCod)) AND (T1.OrgFchFinReg = ( '01/01/0001')) AND (T2.OrgCUseActivo = 'S') ORDER BY T2.OrgCUseApePat, T2.OrgCUseNom ",true, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,0,true,false )
              ,new CursorDef("P002H3", "SELECT ActCod, CActResEstado, ResUseCod, CActFchLim, CActFchIni, CActFchFin, CActFchRepr FROM ActCal WHERE ResUseCod = ( :AV24VAR_OrgCUseCod) AND ( :AV23VAR_FCH_INI between CActFchIni and CActFchFin or :AV23VAR_FCH_INI between  CActFchRepr and CActFchFin) ORDER BY CActFchIni DESC ",true, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,0,true,false )
           };
        }

@@ -1,6 +1,8 @@
--- The tables that the procedure's cursors read. An open registration has OrgFchFinReg 0001-01-01.
+-- The tables that the procedure's cursors read. An OrgUsr row places the collaborator OrgCUseCod
+-- under the supervisor OrgJUseCod; an open registration has OrgFchFinReg 0001-01-01.
 CREATE TABLE OrgUsr (
    OrgJUseCod varchar,
+   OrgCUseCod varchar,
    OrgFchIniReg date,
    OrgFchFinReg date
 );

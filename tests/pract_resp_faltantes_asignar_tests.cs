@@ -19,7 +19,7 @@ public class pract_resp_faltantes_asignar_tests : IDisposable
 
    static string Header => "Colaboradores faltantes de asignar esta semana del " + D(0) + " hasta " + D(4) + ":  ";
 
-   static string Entry( params int[] days ) => "  *Ana P. (" + string.Join(", ", days.Select(D)) + ") /   ";
+   static string Entry( string name, params int[] days ) => "  *" + name + " P. (" + string.Join(", ", days.Select(D)) + ") /   ";
 
    static void Sql( string sql, params object[] values )
    {
@@ -33,9 +33,10 @@ public class pract_resp_faltantes_asignar_tests : IDisposable
       command.ExecuteNonQuery();
    }
 
-   static void Member( string code, DateTime start, string end = "0001-01-01", string active = "S" )
+   // Places the collaborator code, named name Perez, under the supervisor boss.
+   static void Member( string boss, string code, DateTime start, string end = "0001-01-01", string active = "S", string name = "Ana  " )
    {
-      Sql("INSERT INTO OrgUsr VALUES (@p0, @p1, @p2::date); INSERT INTO OrgCaraUsr VALUES (@p0, 'Perez', 'Ana  ', @p3)", code, start, end, active);
+      Sql("INSERT INTO OrgUsr VALUES (@p0, @p1, @p2, @p3::date); INSERT INTO OrgCaraUsr VALUES (@p1, 'Perez', @p5, @p4)", boss, code, start, end, active, name);
    }
 
    static void Activity( string code, DateTime? start, DateTime end, DateTime? reprogrammed = null )
@@ -59,20 +60,23 @@ public class pract_resp_faltantes_asignar_tests : IDisposable
    }
 
    [Fact]
-   public void Summary_names_the_member_with_the_uncovered_days( )
+   public void Summary_names_each_collaborator_of_the_user_with_the_uncovered_days( )
    {
-      Member(U, Monday.AddDays(-30));
-      Activity(U, Monday, Monday.AddDays(1));
+      Sql("INSERT INTO OrgCaraUsr VALUES (@p0, 'Perez', 'Jefe', 'S')", U);
+      Member(U, U + "1", Monday.AddDays(-30));
+      Member(U, U + "2", Monday.AddDays(-30), name: "Bea");
+      Activity(U + "1", Monday, Monday.AddDays(1));
+      Activity(U, Monday, Monday.AddDays(4));
       pract_resp_faltantes_asignar procedure = new pract_resp_faltantes_asignar(Context(U));
       procedure.execute(out string html);
-      Assert.Equal(Header + Entry(2, 3, 4), html);
+      Assert.Equal(Header + Entry("Ana", 2, 3, 4) + Entry("Bea", 0, 1, 2, 3, 4), html);
       Assert.Equal(html, procedure.executeUdp());
    }
 
    [Fact]
    public void Background_run_returns_the_empty_text_at_once( )
    {
-      Member(U, Monday.AddDays(-30));
+      Member(U, U + "1", Monday.AddDays(-30));
       new pract_resp_faltantes_asignar(Context(U)).executeSubmit(out string html);
       Assert.Equal("", html);
    }
@@ -80,38 +84,37 @@ public class pract_resp_faltantes_asignar_tests : IDisposable
    [Fact]
    public void Nothing_missing_gives_the_empty_text( )
    {
-      Member(U, Monday.AddDays(-30));
-      Activity(U, Monday, Monday.AddDays(4));
+      Member(U, U + "1", Monday.AddDays(-30));
+      Activity(U + "1", Monday, Monday.AddDays(4));
       Assert.Equal("", Run(U));
    }
 
    [Fact]
    public void Registration_is_checked_from_its_start_only( )
    {
-      Member(U, Monday.AddDays(2));
-      Member(U + "b", Monday.AddDays(5));
-      Assert.Equal(Header + Entry(2, 3, 4), Run(U));
+      Member(U, U + "1", Monday.AddDays(2));
+      Member(U + "b", U + "b1", Monday.AddDays(5));
+      Assert.Equal(Header + Entry("Ana", 2, 3, 4), Run(U));
       Assert.Equal("", Run(U + "b"));
    }
 
    [Fact]
    public void Day_is_covered_from_the_start_or_the_reprogrammed_date_by_own_activities( )
    {
-      Member(U, Monday.AddDays(-30));
-      Activity(U, Monday, Monday);
-      Activity(U, null, Monday.AddDays(2), Monday.AddDays(1));
+      Member(U, U + "1", Monday.AddDays(-30));
+      Activity(U + "1", Monday, Monday);
+      Activity(U + "1", null, Monday.AddDays(2), Monday.AddDays(1));
       Activity(U + "b", Monday.AddDays(3), Monday.AddDays(4));
-      Assert.Equal(Header + Entry(3, 4), Run(U));
+      Assert.Equal(Header + Entry("Ana", 3, 4), Run(U));
    }
 
    [Fact]
    public void Ended_inactive_and_other_users_rows_give_no_entry( )
    {
-      Member(U, Monday.AddDays(-30), end: "2000-01-01");
-      Member(U + "b", Monday.AddDays(-30), active: "N");
-      Member(U + "c", Monday.AddDays(-30));
+      Member(U, U + "1", Monday.AddDays(-30), end: "2000-01-01");
+      Member(U, U + "2", Monday.AddDays(-30), active: "N");
+      Member(U + "c", U + "3", Monday.AddDays(-30));
       Assert.Equal("", Run(U));
-      Assert.Equal("", Run(U + "b"));
-      Assert.Equal("", Run(U + "d"));
+      Assert.Equal("", Run(U + "3"));
    }
 }
