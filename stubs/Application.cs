@@ -22,7 +22,6 @@ namespace GeneXus.Application {
    {
       internal Dictionary<string, IGxDataStore> DataStores = new Dictionary<string, IGxDataStore>(StringComparer.OrdinalIgnoreCase);
       private GxSession session = new GxSession();
-      private string theme ;
 
       public LocalUtil localUtil { get; } = new LocalUtil();
       public short Gx_err { get; set; }
@@ -32,9 +31,11 @@ namespace GeneXus.Application {
          return DataStores.GetValueOrDefault(name);
       }
 
+      /// <summary>
+      /// Nothing is rendered here, so the theme has no effect.
+      /// </summary>
       public void SetDefaultTheme( string name )
       {
-         theme = name;
       }
 
       /// <summary>
