@@ -13,13 +13,14 @@ public class pract_resp_faltantes_asignar_tests : IDisposable
 {
    // The week that the procedure checks: this week's Monday, or the next one on a Sunday.
    static readonly DateTime Monday = DateTime.Today.AddDays(1 - (int)DateTime.Today.DayOfWeek);
-   readonly string U = "t" + Guid.NewGuid().ToString("N").Substring(0, 10);
+   // This test's supervisor code; every code that the test puts in starts with it.
+   readonly string User = "t" + Guid.NewGuid().ToString("N").Substring(0, 10);
 
-   static string D( int day ) => Monday.AddDays(day).ToString("dd/MM/yy", CultureInfo.InvariantCulture);
+   static string Date( int day ) => Monday.AddDays(day).ToString("dd/MM/yy", CultureInfo.InvariantCulture);
 
-   static string Header => "Colaboradores faltantes de asignar esta semana del " + D(0) + " hasta " + D(4) + ":  ";
+   static string Header => "Colaboradores faltantes de asignar esta semana del " + Date(0) + " hasta " + Date(4) + ":  ";
 
-   static string Entry( string name, params int[] days ) => "  *" + name + " P. (" + string.Join(", ", days.Select(D)) + ") /   ";
+   static string Entry( string name, params int[] days ) => "  *" + name + " P. (" + string.Join(", ", days.Select(Date)) + ") /   ";
 
    static void Sql( string sql, params object[] values )
    {
@@ -56,18 +57,18 @@ public class pract_resp_faltantes_asignar_tests : IDisposable
 
    public void Dispose( )
    {
-      Sql("DELETE FROM OrgUsr WHERE OrgJUseCod LIKE @p0; DELETE FROM OrgCaraUsr WHERE OrgCUseCod LIKE @p0; DELETE FROM ActCal WHERE ResUseCod LIKE @p0", U + "%");
+      Sql("DELETE FROM OrgUsr WHERE OrgJUseCod LIKE @p0; DELETE FROM OrgCaraUsr WHERE OrgCUseCod LIKE @p0; DELETE FROM ActCal WHERE ResUseCod LIKE @p0", User + "%");
    }
 
    [Fact]
    public void Summary_names_each_collaborator_of_the_user_with_the_uncovered_days( )
    {
-      Sql("INSERT INTO OrgCaraUsr VALUES (@p0, 'Perez', 'Jefe', 'S')", U);
-      Member(U, U + "1", Monday.AddDays(-30));
-      Member(U, U + "2", Monday.AddDays(-30), name: "Bea");
-      Activity(U + "1", Monday, Monday.AddDays(1));
-      Activity(U, Monday, Monday.AddDays(4));
-      pract_resp_faltantes_asignar procedure = new pract_resp_faltantes_asignar(Context(U));
+      Sql("INSERT INTO OrgCaraUsr VALUES (@p0, 'Perez', 'Jefe', 'S')", User);
+      Member(User, User + "1", Monday.AddDays(-30));
+      Member(User, User + "2", Monday.AddDays(-30), name: "Bea");
+      Activity(User + "1", Monday, Monday.AddDays(1));
+      Activity(User, Monday, Monday.AddDays(4));
+      pract_resp_faltantes_asignar procedure = new pract_resp_faltantes_asignar(Context(User));
       procedure.execute(out string html);
       Assert.Equal(Header + Entry("Ana", 2, 3, 4) + Entry("Bea", 0, 1, 2, 3, 4), html);
       Assert.Equal(html, procedure.executeUdp());
@@ -76,45 +77,45 @@ public class pract_resp_faltantes_asignar_tests : IDisposable
    [Fact]
    public void Background_run_returns_the_empty_text_at_once( )
    {
-      Member(U, U + "1", Monday.AddDays(-30));
-      new pract_resp_faltantes_asignar(Context(U)).executeSubmit(out string html);
+      Member(User, User + "1", Monday.AddDays(-30));
+      new pract_resp_faltantes_asignar(Context(User)).executeSubmit(out string html);
       Assert.Equal("", html);
    }
 
    [Fact]
    public void Nothing_missing_gives_the_empty_text( )
    {
-      Member(U, U + "1", Monday.AddDays(-30));
-      Activity(U + "1", Monday, Monday.AddDays(4));
-      Assert.Equal("", Run(U));
+      Member(User, User + "1", Monday.AddDays(-30));
+      Activity(User + "1", Monday, Monday.AddDays(4));
+      Assert.Equal("", Run(User));
    }
 
    [Fact]
    public void Registration_is_checked_from_its_start_only( )
    {
-      Member(U, U + "1", Monday.AddDays(2));
-      Member(U + "b", U + "b1", Monday.AddDays(5));
-      Assert.Equal(Header + Entry("Ana", 2, 3, 4), Run(U));
-      Assert.Equal("", Run(U + "b"));
+      Member(User, User + "1", Monday.AddDays(2));
+      Member(User + "b", User + "b1", Monday.AddDays(5));
+      Assert.Equal(Header + Entry("Ana", 2, 3, 4), Run(User));
+      Assert.Equal("", Run(User + "b"));
    }
 
    [Fact]
    public void Day_is_covered_from_the_start_or_the_reprogrammed_date_by_own_activities( )
    {
-      Member(U, U + "1", Monday.AddDays(-30));
-      Activity(U + "1", Monday, Monday);
-      Activity(U + "1", null, Monday.AddDays(2), Monday.AddDays(1));
-      Activity(U + "b", Monday.AddDays(3), Monday.AddDays(4));
-      Assert.Equal(Header + Entry("Ana", 3, 4), Run(U));
+      Member(User, User + "1", Monday.AddDays(-30));
+      Activity(User + "1", Monday, Monday);
+      Activity(User + "1", null, Monday.AddDays(2), Monday.AddDays(1));
+      Activity(User + "b", Monday.AddDays(3), Monday.AddDays(4));
+      Assert.Equal(Header + Entry("Ana", 3, 4), Run(User));
    }
 
    [Fact]
    public void Ended_inactive_and_other_users_rows_give_no_entry( )
    {
-      Member(U, U + "1", Monday.AddDays(-30), end: "2000-01-01");
-      Member(U, U + "2", Monday.AddDays(-30), active: "N");
-      Member(U + "c", U + "3", Monday.AddDays(-30));
-      Assert.Equal("", Run(U));
-      Assert.Equal("", Run(U + "3"));
+      Member(User, User + "1", Monday.AddDays(-30), end: "2000-01-01");
+      Member(User, User + "2", Monday.AddDays(-30), active: "N");
+      Member(User + "c", User + "3", Monday.AddDays(-30));
+      Assert.Equal("", Run(User));
+      Assert.Equal("", Run(User + "3"));
    }
 }
